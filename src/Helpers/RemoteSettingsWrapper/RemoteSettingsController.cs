@@ -3,7 +3,6 @@ using System.Linq;
 using Assets.Scripts;
 using Telronix;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 namespace Helpers.RemoteSettingsWrapper
 {

@@ -1,6 +1,5 @@
 using HutongGames.PlayMaker;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 namespace MiniGames.HideAndSeek
 {

@@ -1,0 +1,33 @@
+// Stand-in for PlayMaker's editor attributes (action category, field hint): they only mark the actions' code.
+using System;
+
+namespace HutongGames.PlayMaker
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActionCategoryAttribute : Attribute
+    {
+        public ActionCategoryAttribute(string category)
+        {
+            Category = category;
+        }
+
+        public string Category { get; private set; }
+    }
+
+    public enum UIHint
+    {
+        None,
+        Variable
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class UIHintAttribute : Attribute
+    {
+        public UIHintAttribute(UIHint hint)
+        {
+            Hint = hint;
+        }
+
+        public UIHint Hint { get; private set; }
+    }
+}

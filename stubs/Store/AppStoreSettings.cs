@@ -1,0 +1,26 @@
+// Stand-in for the app store settings asset (AppStoresSupport.AppStoreSettings), read from Resources/AppStoreSettings.
+using UnityEngine;
+using UnityEngine.Store;
+
+namespace AppStoresSupport
+{
+    public class AppStoreSettings : ScriptableObject
+    {
+        public string appId;
+        public string appKey;
+        public string clientId;
+        public string clientKey;
+        public bool testMode;
+
+        public AppInfo getAppInfo()
+        {
+            AppInfo appInfo = new AppInfo();
+            appInfo.appId = appId;
+            appInfo.appKey = appKey;
+            appInfo.clientId = clientId;
+            appInfo.clientKey = clientKey;
+            appInfo.debug = testMode;
+            return appInfo;
+        }
+    }
+}
