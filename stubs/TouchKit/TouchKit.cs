@@ -8,7 +8,6 @@ public static class TouchKit
 
     // Static, so the recognizers outlive the pump object; a new pump takes them over.
     private static readonly List<TKAbstractGestureRecognizer> _recognizers = new List<TKAbstractGestureRecognizer>();
-    private static bool _enabled = true;
     private static TouchKitPump _pump;
 
     static TouchKit()
@@ -17,7 +16,6 @@ public static class TouchKit
         PlayerLoop.onReset += () =>
         {
             _recognizers.Clear();
-            _enabled = true;
             _pump = null;
         };
     }
@@ -36,13 +34,13 @@ public static class TouchKit
         _recognizers.Remove(recognizer);
     }
 
-    /// <summary>Switches all recognizers on or off; while off, none of them sees a touch.</summary>
+    /// <summary>Switches every recognizer added so far on or off; one added later keeps its own switch.</summary>
     public static void enabledGestureRecognizers(bool enabled)
     {
-        _enabled = enabled;
-        if (!enabled)
+        foreach (TKAbstractGestureRecognizer recognizer in _recognizers)
         {
-            foreach (TKAbstractGestureRecognizer recognizer in _recognizers)
+            recognizer.enabled = enabled;
+            if (!enabled)
             {
                 recognizer.Reset();
             }
@@ -70,7 +68,7 @@ public static class TouchKit
         // A recognizer's handler may add, remove or switch recognizers, so work on a snapshot.
         foreach (TKAbstractGestureRecognizer recognizer in _recognizers.ToArray())
         {
-            if (!_enabled || !recognizer.enabled || !_recognizers.Contains(recognizer))
+            if (!recognizer.enabled || !_recognizers.Contains(recognizer))
             {
                 recognizer.Reset();
                 continue;
