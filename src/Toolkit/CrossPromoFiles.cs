@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Text;
+using System.Text.Json;
 using UnityEngine;
 
 namespace MTK.Services.CrossPromotion
@@ -20,10 +24,42 @@ namespace MTK.Services.CrossPromotion
     public static class CrossPromoState
     {
         public const string fileName = "crosspromostate.json";
+        private const string logTag = "CrossPromoState";
 
         public static string localUri
         {
             get { return Path.Combine(Application.persistentDataPath, fileName); }
+        }
+
+        /// <summary>
+        /// Gives the promoted app ids per language: at once from the saved file, else on a later frame from the
+        /// storage, saving the file; null when the storage has none.
+        /// </summary>
+        public static void Load(Action<Dictionary<MageAppUILang, List<string>>> onLoaded)
+        {
+            if (File.Exists(localUri))
+            {
+                onLoaded(Parse(File.ReadAllText(localUri)));
+                return;
+            }
+            var service = AppSettings.instance.FileStorage.StorageForCrossPromo.ConvertToString();
+            FileStorageServer.Request(service, "crosspromo/" + fileName, (bytes, code) =>
+            {
+                if (code != 200)
+                {
+                    CrossLogger.LogErrorMsg(logTag, "No state from ", service, ": ", code.ToString());
+                    onLoaded(null);
+                    return;
+                }
+                Directory.CreateDirectory(Path.GetDirectoryName(localUri));
+                File.WriteAllBytes(localUri, bytes);
+                onLoaded(Parse(Encoding.UTF8.GetString(bytes)));
+            });
+        }
+
+        private static Dictionary<MageAppUILang, List<string>> Parse(string json)
+        {
+            return JsonSerializer.Deserialize<Dictionary<MageAppUILang, List<string>>>(json);
         }
     }
 

@@ -151,10 +151,9 @@ namespace MiniGames.HideAndSeek
                     vectors.Add(new Vector3(6f, 8f, 10f));
                     break;
             }
-            // Random.Range with int arguments excludes the upper bound, so the last triple of each
-            // case is never chosen, and case 1, with a single triple, calls Range(0, 0), which
-            // returns 0. A number outside 1 to 10 leaves the list empty, and indexing it throws.
-            neededPattern = vectors[UnityEngine.Random.Range(0, vectors.Count - 1)];
+            // Any triple of the case may be chosen. A number outside 1 to 10 leaves the list empty,
+            // and indexing it throws.
+            neededPattern = vectors[UnityEngine.Random.Range(0, vectors.Count)];
             return neededPattern;
         }
 

@@ -1,17 +1,24 @@
-using System;
 using System.Collections.Generic;
 
 namespace MTK.Services.IAP
 {
     public enum IAPProductType { non_consumable, subscription }
 
+    /// <summary>A product of the products data: its name, type and store bundle ids (the first is its own).</summary>
     public class IAPProduct
     {
         public string productName;
         public IAPProductType productType;
-        public IEnumerable<string> GetAllBundles() { throw new NotImplementedException("skeleton"); }
+        public List<string> bundles = new List<string>();
+        public IAPBaseProduct storeInfo;
+
+        public IEnumerable<string> GetAllBundles()
+        {
+            return bundles;
+        }
     }
 
+    /// <summary>A product as the store describes it.</summary>
     public class IAPBaseProduct
     {
         public string bundle;
@@ -22,6 +29,10 @@ namespace MTK.Services.IAP
         public bool autoRenewing;
         public string orderId;
         public long purchaseTime;
-        public IAPBaseProduct(string bundle) { this.bundle = bundle; }
+
+        public IAPBaseProduct(string bundle)
+        {
+            this.bundle = bundle;
+        }
     }
 }
