@@ -35,6 +35,7 @@ public static class Program
             PlayerLoop.RunFrame();
         }
 
+        Console.WriteLine("Full-version switch view: " + (Object.FindObjectOfType<FVTSwitchAppButton>() != null ? "shown" : "not shown"));
         PrintCarousel();
         Console.WriteLine("Full version (buyall unlocked): " + InAppProducts.instance.GetUnlock("buyall"));
         Console.WriteLine("Sound bundles loaded: " + ContentDownloader.instance.assetBundles.Count);
@@ -82,6 +83,11 @@ public static class Program
 
     private static void PrintCarousel()
     {
+        if (!_carousel)
+        {
+            Console.WriteLine("Carousel: cleared");
+            return;
+        }
         foreach (var point in _spawnPoints)
         {
             var character = point.transform.childCount > 0 ? point.transform.GetChild(0).gameObject : null;
