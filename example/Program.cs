@@ -35,7 +35,7 @@ public static class Program
             PlayerLoop.RunFrame();
         }
 
-        Console.WriteLine("Full-version switch view: " + (Object.FindObjectOfType<FVTSwitchAppButton>() != null ? "shown" : "not shown"));
+        Console.WriteLine("Full-version switch view: " + (UnityEngine.Object.FindObjectOfType<FVTSwitchAppButton>() != null ? "shown" : "not shown"));
         PrintCarousel();
         Console.WriteLine("Full version (buyall unlocked): " + InAppProducts.instance.GetUnlock("buyall"));
         Console.WriteLine("Sound bundles loaded: " + ContentDownloader.instance.assetBundles.Count);
