@@ -51,7 +51,6 @@ namespace MTK.Services.CrossPromotion
                     onLoaded(null);
                     return;
                 }
-                Directory.CreateDirectory(Path.GetDirectoryName(localUri));
                 File.WriteAllBytes(localUri, bytes);
                 onLoaded(Parse(Encoding.UTF8.GetString(bytes)));
             });

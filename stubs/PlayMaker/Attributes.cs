@@ -6,28 +6,14 @@ namespace HutongGames.PlayMaker
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActionCategoryAttribute : Attribute
     {
-        public ActionCategoryAttribute(string category)
-        {
-            Category = category;
-        }
-
-        public string Category { get; private set; }
+        public ActionCategoryAttribute(string category) { }
     }
 
-    public enum UIHint
-    {
-        None,
-        Variable
-    }
+    public enum UIHint { Variable }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class UIHintAttribute : Attribute
     {
-        public UIHintAttribute(UIHint hint)
-        {
-            Hint = hint;
-        }
-
-        public UIHint Hint { get; private set; }
+        public UIHintAttribute(UIHint hint) { }
     }
 }

@@ -191,26 +191,6 @@ namespace HutongGames.PlayMaker
             }
         }
 
-        /// <summary>A machine with the same states, transitions and (copied) actions for another component.</summary>
-        internal Fsm CopyFor(PlayMakerFSM owner)
-        {
-            var copy = new Fsm(owner);
-            var copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            foreach (FsmState state in _states)
-            {
-                var actions = new FsmStateAction[state.Actions.Length];
-                for (int i = 0; i < actions.Length; i++)
-                {
-                    actions[i] = state.Actions[i].CopyFor(copy, copies);
-                }
-                FsmState copiedState = copy.AddState(state.Name, actions);
-                foreach (KeyValuePair<string, string> transition in state.transitions)
-                {
-                    copiedState.transitions.Add(transition.Key, transition.Value);
-                }
-            }
-            return copy;
-        }
 
         /// <summary>
         /// Runs the body with events queued, then, outside any other run, follows the queued events'

@@ -3,15 +3,9 @@ using UnityEngine;
 
 namespace HutongGames.PlayMaker
 {
-    /// <summary>
-    /// A value box that several actions can share; a copied FSM gets copies of its boxes.
-    /// </summary>
+    /// <summary>A value box that several actions can share.</summary>
     public abstract class FsmVariable
     {
-        internal FsmVariable Copy()
-        {
-            return (FsmVariable)MemberwiseClone();
-        }
     }
 
     public class FsmGameObject : FsmVariable

@@ -5,20 +5,17 @@ using UnityEngine;
 
 public class PlayMakerFSM : MonoBehaviour
 {
-    // A copy made by Instantiate shares this reference at first; Fsm then gives the copy its own machine.
+    // A copy made by Instantiate shares this reference at first; Fsm then gives the copy a machine of its own,
+    // empty like the prefabs it is copied from (the host builds states in code only).
     private Fsm _fsm;
 
     public Fsm Fsm
     {
         get
         {
-            if (_fsm == null)
+            if (_fsm == null || !ReferenceEquals(_fsm.Owner, this))
             {
                 _fsm = new Fsm(this);
-            }
-            else if (!ReferenceEquals(_fsm.Owner, this))
-            {
-                _fsm = _fsm.CopyFor(this);
             }
             return _fsm;
         }

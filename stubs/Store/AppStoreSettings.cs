@@ -8,18 +8,12 @@ namespace AppStoresSupport
     {
         public string appId;
         public string appKey;
-        public string clientId;
-        public string clientKey;
-        public bool testMode;
 
         public AppInfo getAppInfo()
         {
             AppInfo appInfo = new AppInfo();
             appInfo.appId = appId;
             appInfo.appKey = appKey;
-            appInfo.clientId = clientId;
-            appInfo.clientKey = clientKey;
-            appInfo.debug = testMode;
             return appInfo;
         }
     }

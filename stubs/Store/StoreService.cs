@@ -13,9 +13,6 @@ namespace UnityEngine.Store
     {
         public string appId;
         public string appKey;
-        public string clientId;
-        public string clientKey;
-        public bool debug;
     }
 
     public class UserInfo

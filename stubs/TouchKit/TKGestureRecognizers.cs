@@ -117,7 +117,7 @@ public class TKTapRecognizer : TKAbstractGestureRecognizer
                 continue;
             }
             SetTouchLocation(touch.position);
-            if (Distance(_startPosition, touch.position) > _maxMovement)
+            if (Vector2.Distance(_startPosition, touch.position) > _maxMovement)
             {
                 state = TKGestureRecognizerState.Failed;
             }
@@ -149,13 +149,6 @@ public class TKTapRecognizer : TKAbstractGestureRecognizer
             }
         }
         state = TKGestureRecognizerState.Possible;
-    }
-
-    private static float Distance(Vector2 a, Vector2 b)
-    {
-        float dx = a.x - b.x;
-        float dy = a.y - b.y;
-        return (float)Math.Sqrt(dx * dx + dy * dy);
     }
 }
 

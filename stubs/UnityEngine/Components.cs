@@ -134,7 +134,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { }
 
     public class AudioClip : Object
     {
@@ -145,14 +144,9 @@ namespace UnityEngine
     {
         /// <summary>Each clip played, in order, for a host or test to read.</summary>
         public static readonly List<string> played = new List<string>();
-        public AudioClip clip;
         public float volume = 1f;
-        public bool loop;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { Record(clip); isPlaying = clip != null; }
         public void PlayOneShot(AudioClip clip) { Record(clip); }
-        public void Stop() { isPlaying = false; }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { Record(clip); }
 
         private static void Record(AudioClip clip)
@@ -176,7 +170,6 @@ namespace UnityEngine
         public float time;
         public float speed = 1f;
         public bool enabled;
-        public float weight;
         public WrapMode wrapMode;
         public float length { get { return clip.length; } }
     }
@@ -205,7 +198,6 @@ namespace UnityEngine
         }
 
         public AnimationState this[string name] { get { return states.TryGetValue(name, out var s) ? s : null; } }
-        public bool isPlaying { get { return _playing != null; } }
         public bool IsPlaying(string name) { return _playing == name; }
 
         public bool Play(string name)
@@ -214,11 +206,8 @@ namespace UnityEngine
             if (state == null) { return false; }
             _playing = name;
             state.enabled = true;
-            state.weight = 1f;
             return true;
         }
-
-        public void Stop() { _playing = null; }
 
         public void Sample()
         {
@@ -246,22 +235,19 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get; internal set; }
     }
 
     public class AssetBundle : Object
     {
         /// <summary>The stand-in reads no bundle format: any data makes a bundle of that name.</summary>
         public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : new AssetBundle(); }
-        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }
 
     /// <summary>There is no Java VM here: the game runs off-device, so every Java call throws.</summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args) { throw new Exception("AndroidJavaObject: no Java VM off-device (" + className + ")"); }
         public T Get<T>(string fieldName) { throw new Exception("AndroidJavaObject: no Java VM off-device"); }
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -13,7 +13,6 @@ namespace UnityEngine
         private static string _persistentDataPath;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
 
         /// <summary>Host-settable: whether the device is online.</summary>
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -71,9 +70,6 @@ namespace UnityEngine
         private static Touch[] _touches = new Touch[0];
         public static bool multiTouchEnabled { get; set; } = true;
         public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
-        public static int touchCount { get { return _touches.Length; } }
-        public static Touch GetTouch(int index) { return _touches[index]; }
-        public static Vector3 mousePosition { get { return _touches.Length > 0 ? (Vector3)_touches[0].position : Vector3.zero; } }
 
         /// <summary>Host control: the touches on the screen from now on (none lifts every finger).</summary>
         public static void SetTouches(params Touch[] touches) { _touches = touches ?? new Touch[0]; }
@@ -87,7 +83,6 @@ namespace UnityEngine
         public static void Log(object message) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
 
         private static void Write(string kind, object message)
@@ -104,15 +99,11 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { values[key] = value; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
         public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -31,7 +31,6 @@ namespace UnityEngine
         internal static double now;
         public static float time { get { return (float)now; } }
         public static float deltaTime { get { return step; } }
-        public static float unscaledDeltaTime { get { return step; } }
         public static float realtimeSinceStartup { get { return (float)now; } }
         public static int frameCount { get; internal set; }
     }
@@ -86,12 +85,6 @@ namespace UnityEngine
                 DestroyNow(entry.target);
             }
             SceneManagement.SceneManager.OnEndOfFrame();
-        }
-
-        /// <summary>Tells every behaviour that the application was paused or resumed.</summary>
-        public static void SendApplicationPause(bool paused)
-        {
-            foreach (var b in LiveBehaviours()) { Call(b, "OnApplicationPause", paused); }
         }
 
         /// <summary>Destroys every object and clears time, input, prefs and loaded resources, for a fresh start.</summary>

@@ -8,7 +8,7 @@ using System.Text.Json;
 namespace UnityEngine
 {
     /// <summary>
-    /// The remote-config service: on the third frame (or the frame after ForceUpdate), when online and the JSON file
+    /// The remote-config service: on the third frame, when online and the JSON file
     /// named by UNITY_REMOTE_SETTINGS (host-settable as source) exists, its values are fetched and Updated is raised.
     /// </summary>
     public static class RemoteSettings
@@ -17,17 +17,11 @@ namespace UnityEngine
         public static event UpdatedEventHandler Updated;
 
         private static Dictionary<string, JsonElement> values = new Dictionary<string, JsonElement>();
-        private static int fetchFrame = 3;
+        private const int fetchFrame = 3;
 
         public static string source { get; set; } = Environment.GetEnvironmentVariable("UNITY_REMOTE_SETTINGS");
 
-        internal static void Clear()
-        {
-            values.Clear();
-            fetchFrame = 3;
-        }
-
-        public static void ForceUpdate() { fetchFrame = Time.frameCount + 1; }
+        internal static void Clear() { values.Clear(); }
 
         internal static void OnFrame()
         {
@@ -42,7 +36,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue; }
         public static bool GetBool(string key, bool defaultValue = false)
         {
@@ -54,7 +47,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     public static class Analytics
     {
@@ -94,7 +87,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static Scene GetActiveScene() { return active; }
         internal static void Clear() { pending = null; }
         public static void LoadScene(int sceneBuildIndex) { pending = sceneBuildIndex; }
 
