@@ -202,7 +202,7 @@ public class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSeri
 		[InspectorMargin(12)]
 		public MageAppType activeAppType {
 			get { return _activeAppType; }
-			private set { var oldType = _activeAppType; _activeAppType = value; }
+			private set { var oldType = _activeAppType; _activeAppType = value; _activeAppTypeStr = null; }
 		}
 
 		[InspectorHidePrimary]
@@ -444,7 +444,7 @@ public class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSeri
         public string fullVersionShortBundleId {
             get {
                 if (_shortBundleIds == null) { __InitShortBundlesId(); }
-                return !_usingLiteFullModel || _activeAppType != MageAppType.freemium ? _shortBundleIds[MageAppType.paid] : _shortBundleIds[MageAppType.freemium];
+                return _usingLiteFullModel || _activeAppType != MageAppType.freemium ? _shortBundleIds[MageAppType.paid] : _shortBundleIds[MageAppType.freemium];
             }
         }
 
@@ -1005,7 +1005,7 @@ public class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSeri
             private set {
                 _defaultLangStr = string.Empty;
                 if (_isMultiLang) {
-                    if (value != MageAppUILang.en && supportedLang[value]) {
+                    if (value != MageAppUILang.none && supportedLang[value]) {
                         _defaultLang = value;
                     }
                     else {
@@ -1014,7 +1014,7 @@ public class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSeri
                                       
                 }
                 else {
-                    if (value != MageAppUILang.en) {
+                    if (value != MageAppUILang.none) {
                         _defaultLang = value;
                     }
                 }
@@ -1078,7 +1078,7 @@ public class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSeri
 			get { return "UI/Sounds/"; }
 		}
 
-		[NonSerialized]
+		[SerializeField]
 		private string _clickName = "SingleClick";
         
 		[ShowInInspector] 

@@ -193,6 +193,27 @@ public class CarouselTests : GameTest
         Assert.Equal(1, CrossManager.instance.CountIconsForCurrentLanguage());
     }
 
+    [Theory]
+    [InlineData("3/7/9/10", 4, "1,2,3,1_Icon,4,5,6,7,2_Icon,8,9,3_Icon,10")]
+    [InlineData("3/20", 2, "1,2,3,1_Icon,4,5,6,7,8,9,10")]
+    [InlineData("", 3, "1,2,3,4,5,6,7,8,9,10")]
+    public void PromoInitialize_InsertsAtMostThreeIconsAfterStoredPositions(string positions, int count, string expected)
+    {
+        PlayerPrefs.SetInt("IsCrossEnabled", 1);
+        PlayerPrefs.SetString("Cross_en", positions);
+        Assert.Equal(expected, string.Join(",", PromoInitialize.GetCorrectPromoList(count)));
+    }
+
+    [Fact]
+    public void CarouselLogic_FallsBackToFirstIconWhenNoIconHasTheNumber()
+    {
+        LoadPromos();
+        CrossManager.instance.SetNumberOfPromosForLanguage(MageAppUILang.none, 1);
+        CrossManager.instance.LoadPromoForCurrentLanguage();
+        var icon = CarouselLogic.instance.InstanitateCharacter("2_Icon");
+        Assert.Equal("shapesgame", icon.GetComponent<PromoIconCopy>().appId);
+    }
+
     [Fact]
     public void ClearMainMenuCharacters_RemovesFirstChildOfEachControl()
     {

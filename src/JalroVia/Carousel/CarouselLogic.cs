@@ -138,8 +138,8 @@ namespace JalroVia.Carousel
 
             if (!go)
             {
-                // Falls back to the first icon when the number exceeds the icon count.
-                if (number > CrossManager.instance.CountIconsForCurrentLanguage())
+                // Falls back to the first icon when there is no icon at that number.
+                if (number >= CrossManager.instance.CountIconsForCurrentLanguage())
                 {
                     return CrossManager.instance.GetIconCopyByIndex(0).gameObject;
                 }

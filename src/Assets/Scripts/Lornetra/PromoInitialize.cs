@@ -54,20 +54,20 @@ namespace Assets.Scripts.Lornetra
         /// </summary>
         private static void InitializeList(string crossOptions, int count)
         {
-            string[] items = crossOptions.Split(separator);
-            for (int i = 0; i < count; i++)
+            string[] items = crossOptions.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < count && i < crossItems.Count; i++)
             {
                 if (items.Length > i)
                 {
                     string parsedIndex = items[i];
                     // Positions beyond the list length are clamped to its length, placing the icon
-                    // after the entry with that number.
+                    // after the entry with that number; an icon whose position names no entry is skipped.
                     if (int.Parse(parsedIndex) > _crossCharacters.Count)
                     {
                         parsedIndex = _crossCharacters.Count.ToString();
                     }
                     int index = _crossCharacters.FindIndex(x => x == parsedIndex) + 1;
-                    if (index > _crossCharacters.Count || index == -1)
+                    if (index > _crossCharacters.Count || index == 0)
                     {
                         continue;
                     }
