@@ -4,8 +4,6 @@ using FullInspector;
 using MTK.FileStorage;
 using UnityEngine;
 
-using System.Xml.Serialization;
-using System.IO;
 using Mage.Effects;
 using MTK.Services.CrossPromotion;
 #if UNITY_EDITOR

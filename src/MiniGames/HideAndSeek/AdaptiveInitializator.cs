@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using Assets.Scripts;
 using HutongGames.PlayMaker;
 using SuperNumbers.Containers;
 using UnityEngine;

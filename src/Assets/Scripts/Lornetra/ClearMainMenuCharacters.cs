@@ -1,4 +1,3 @@
-using System;
 using HutongGames.PlayMaker;
 namespace Assets.Scripts.Lornetra
 {

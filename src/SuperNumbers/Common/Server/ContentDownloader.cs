@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using RENNOVIA.Services.RiddleContent;
 using RENNOVIA.FileStorage;
 using UnityEngine;
-using Telronix;
 
 namespace SuperNumbers.Common.Server {
     /// <summary>
