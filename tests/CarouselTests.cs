@@ -210,7 +210,7 @@ public class CarouselTests : GameTest
         LoadPromos();
         CrossManager.instance.SetNumberOfPromosForLanguage(MageAppUILang.none, 1);
         CrossManager.instance.LoadPromoForCurrentLanguage();
-        var icon = CarouselLogic.instance.InstanitateCharacter("2_Icon");
+        var icon = CarouselLogic.instance.InstantiateCharacter("2_Icon");
         Assert.Equal("shapesgame", icon.GetComponent<PromoIconCopy>().appId);
     }
 

@@ -45,18 +45,18 @@ namespace JalroVia.Carousel
 
         /// <summary>
         /// Parents neededGo to the slot. When the slot already had a child, the old first child is
-        /// destroyed unless isNeedDeleteDublicate is false. The slot's parent is expected to have
+        /// destroyed unless isNeedDeleteDuplicate is false. The slot's parent is expected to have
         /// children 1 and 2, toggled for icon versus character.
         /// </summary>
         public void SetTransformParams(GameObject neededGo, Transform spawnPoint = null,
-            bool isNeedDeleteDublicate = true)
+            bool isNeedDeleteDuplicate = true)
         {
             if (spawnPoint != null)
             {
                 neededGo.transform.SetParent(spawnPoint);
                 if (spawnPoint.childCount > 1)
                 {
-                    if (isNeedDeleteDublicate)
+                    if (isNeedDeleteDuplicate)
                     {
                         // The destroy is deferred, so GetChild(0) here is the previous occupant,
                         // not neededGo.
@@ -68,11 +68,11 @@ namespace JalroVia.Carousel
                     // The icon is re-parented through a temporary object so SetSize applies before
                     // it is placed in the slot. Its scale is kept across the final SetParent.
                     Transform tempParent = new GameObject("tempParent").transform;
-                    PromoIconCopy ticon = neededGo.GetComponent<PromoIconCopy>();
-                    if (ticon)
+                    PromoIconCopy iconCopy = neededGo.GetComponent<PromoIconCopy>();
+                    if (iconCopy)
                     {
-                        ticon.SetParent(tempParent, false);
-                        ticon.SetSize(Vector3.one * 1200);
+                        iconCopy.SetParent(tempParent, false);
+                        iconCopy.SetSize(Vector3.one * 1200);
                     }
                     Vector3 scale = neededGo.transform.localScale;
                     neededGo.transform.SetParent(spawnPoint);
@@ -93,7 +93,7 @@ namespace JalroVia.Carousel
             neededGo.transform.rotation = neededGo.transform.parent.rotation;
         }
 
-        public GameObject InstanitateCharacter(string characterName)
+        public GameObject InstantiateCharacter(string characterName)
         {
             return characterName.Contains("_Icon") ?
                 CreatePromo(characterName) : CreateCharacter(characterName);
@@ -106,7 +106,7 @@ namespace JalroVia.Carousel
             GameObject result = charactersObjectPool.Count < 10 ?
                 UnityEngine.Object.Instantiate(
                     ContainerSingletone.instance.characters.Find(x => x.name == characterName + "_Pers_Drawing")) :
-                    charactersObjectPool.FirstOrDefault(x => x.name.Replace("_PERS_CONTROL", string.Empty) == characterName); ;
+                    charactersObjectPool.FirstOrDefault(x => x.name.Replace("_PERS_CONTROL", string.Empty) == characterName);
 
             // The prefab wrapper is destroyed and only its first child is kept as the character.
             if (charactersObjectPool.Count < 10)
@@ -143,14 +143,14 @@ namespace JalroVia.Carousel
                     return CrossManager.instance.GetIconCopyByIndex(0).gameObject;
                 }
                 go = CrossManager.instance.GetIconCopyByIndex(number).gameObject;
-                go.gameObject.name = characterName;
+                go.name = characterName;
             }
             else
             {
                 go.SetActive(true);
             }
             go.GetComponent<PromoIconCopy>().animationController.Run();
-            return go.gameObject;
+            return go;
         }
 
         /// <summary>

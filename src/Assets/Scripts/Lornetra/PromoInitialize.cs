@@ -9,9 +9,9 @@ namespace Assets.Scripts.Lornetra
 
         private static readonly List<string> crossItems = new List<string>()
         {
-            1 + "_Icon",
-            2 + "_Icon",
-            3 + "_Icon"
+            "1_Icon",
+            "2_Icon",
+            "3_Icon"
         };
 
         /// <summary>
@@ -72,10 +72,6 @@ namespace Assets.Scripts.Lornetra
                         continue;
                     }
                     _crossCharacters.Insert(index, crossItems[i]);
-                }
-                if (i >= 3)
-                {
-                    break;
                 }
             }
         }

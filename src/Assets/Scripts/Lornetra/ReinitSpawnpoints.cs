@@ -22,7 +22,7 @@ namespace Assets.Scripts.Lornetra
         private Animation _anim;
         private AnimationState _state;
         private GameObject _goAnim;
-        private GameObject _goBobr;
+        private GameObject _goScrolled;
         private List<string> charCollection = new List<string>();
 
         /// <summary>
@@ -33,13 +33,13 @@ namespace Assets.Scripts.Lornetra
         {
             charCollection = SpawnpointInitialization.charCollection;
             _goAnim = Fsm.GetOwnerDefaultTarget(GOWithAnim);
-            _goBobr = GOWithBobruyskScript.Value;
+            _goScrolled = GOWithBobruyskScript.Value;
             _anim = _goAnim.GetComponent<Animation>();
             _state = _anim[animName.Value];
             _length = _state.length;
             if (dontneedtosdwig.Value)
             {
-                _lastPos = -_goBobr.transform.position.x;
+                _lastPos = -_goScrolled.transform.position.x;
             }
             // Must be paired with the removal in OnExit, or the handler outlives the state.
             Messenger.AddListener(SendLangChangedEvent.langChangedMsg, OnLangChangedMsg);
@@ -59,7 +59,7 @@ namespace Assets.Scripts.Lornetra
         /// </summary>
         public override void OnUpdate()
         {
-            _pos = -_goBobr.transform.position.x;
+            _pos = -_goScrolled.transform.position.x;
             if (GetNum(_pos, Length.Value) != GetNum(_lastPos, Length.Value))
             {
                 if (_pos < _lastPos)
@@ -97,7 +97,7 @@ namespace Assets.Scripts.Lornetra
             go = !isFirstPos ? spawnPoints[4] : spawnPoints[1];
             string name = GetCorrectName(isFirstPos, go.transform.GetChild(0).name.
                 Replace("_PERS_CONTROL", string.Empty));
-            go = CarouselLogic.instance.InstanitateCharacter(name);
+            go = CarouselLogic.instance.InstantiateCharacter(name);
             CarouselLogic.instance.SetTransformParams(go, spawnPoints[newIndex].transform);
         }
 
@@ -114,22 +114,21 @@ namespace Assets.Scripts.Lornetra
             }
             if (character.name.Contains("_Pool"))
             {
-                PromoIconCopy temp = character.GetComponent<PromoIconCopy>();
-                if (temp)
+                PromoIconCopy iconCopy = character.GetComponent<PromoIconCopy>();
+                if (iconCopy)
                 {
-                    temp.SetParent(CarouselLogic.instance.numberPoolObjContainer.transform, false);
+                    iconCopy.SetParent(CarouselLogic.instance.numberPoolObjContainer.transform, false);
                 }
                 character.SetActive(false);
                 return;
             }
             else if (character.name.Contains("_Icon"))
             {
-                PromoIconCopy temp = character.GetComponent<PromoIconCopy>();
-                if (temp)
+                PromoIconCopy iconCopy = character.GetComponent<PromoIconCopy>();
+                if (iconCopy)
                 {
-                    temp.DestroyThisCopy();
+                    iconCopy.DestroyThisCopy();
                 }
-                character = null;
                 return;
             }
             else if (CarouselLogic.instance.charactersObjectPool.Count >= 10 && !character.name.Contains("_PERS_CONTROL"))

@@ -45,7 +45,7 @@ namespace Assets.Scripts.Lornetra
                 {
                     _neededIndex -= charCollection.Count;
                 }
-                GameObject go = CarouselLogic.instance.InstanitateCharacter(charCollection[_neededIndex]);
+                GameObject go = CarouselLogic.instance.InstantiateCharacter(charCollection[_neededIndex]);
                 CarouselLogic.instance.SetTransformParams(go, itm.transform);
 
                 _neededIndex++;
