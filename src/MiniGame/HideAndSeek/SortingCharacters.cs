@@ -25,15 +25,14 @@ namespace MiniGame.HideAndSeek
         public void Sort(GameObject parent)
         {
             List<GameObject> gameObjects = new List<GameObject>();
-            foreach (Transform children in parent.transform)
+            foreach (Transform child in parent.transform)
             {
-                gameObjects.Add(children.gameObject);
+                gameObjects.Add(child.gameObject);
             }
 
             // Sorting is by descending local x, so index 2 holds the smallest x of the three:
             // first = leftmost, third = rightmost.
-            var temp = gameObjects.OrderByDescending(obj => obj.transform.localPosition.x);
-            gameObjects = temp.ToList();
+            gameObjects = gameObjects.OrderByDescending(obj => obj.transform.localPosition.x).ToList();
             storeFirstNumber.Value = gameObjects[2];
             storeSecondNumber.Value = gameObjects[1];
             storeThirdNumber.Value = gameObjects[0];

@@ -12,18 +12,18 @@ namespace MiniGames.ConveyerGame
     {
         public FsmOwnerDefault parentForFood;
         public FsmGameObject character;
-        private List<GameObject> sortedCharacterList;
+        private List<GameObject> sortedFoodList;
         private const string boxPart = "BOX";
         private const string gameObjPart = "GameObj";
 
         public override void OnEnter()
         {
-            sortedCharacterList = GetSortedListWithCharacters();
+            sortedFoodList = GetSortedFoodList();
             SetParentForAllObjects();
             Finish();
         }
 
-        private List<GameObject> GetSortedListWithCharacters()
+        private List<GameObject> GetSortedFoodList()
         {
             var neededList = new List<GameObject>();
             var myParentGo = Fsm.GetOwnerDefaultTarget(parentForFood);
@@ -52,12 +52,12 @@ namespace MiniGames.ConveyerGame
                 }
             }
             // Needs at least as many boxes as food, or neededParents[i] throws.
-            for (int i = 0; i <= sortedCharacterList.Count()-1; i++)
+            for (int i = 0; i < sortedFoodList.Count; i++)
             {
                 // Zeroing localPosition after reparenting places the food at the box child's
                 // origin.
-                sortedCharacterList[i].transform.SetParent(neededParents[i].transform);
-                sortedCharacterList[i].transform.localPosition = Vector3.zero;
+                sortedFoodList[i].transform.SetParent(neededParents[i].transform);
+                sortedFoodList[i].transform.localPosition = Vector3.zero;
             }
         }
 

@@ -10,7 +10,7 @@ namespace MiniGames.HideAndSeek
     /// Positions three shadow silhouettes for the target number and spawns a matching character
     /// over each.
     /// </summary>
-    [HutongGames.PlayMaker.ActionCategory("SuperNumbers_MiniGames")]
+    [ActionCategory("SuperNumbers_MiniGames")]
     public class AdaptiveInitializator : FsmStateAction
     {
         public FsmInt neededNumber;
@@ -27,28 +27,24 @@ namespace MiniGames.HideAndSeek
         {
             // Raises both parents to y 128 when the camera sits above y 50.
             float yPos =(Camera.main.transform.position.y > 50) ? 128f : 0f;
-            {
-                var tempVector = charactersParent.Value.transform.localPosition;
-                tempVector.y = yPos;
-                charactersParent.Value.transform.localPosition = tempVector;
-                {
-                    var shadowVector = shadowParent.Value.transform.localPosition;
-                    shadowVector.y = yPos;
-                    shadowParent.Value.transform.localPosition = shadowVector;
-                    GenerateListCharacters();
-                    // List index 0 is the right slot with the pattern's z; index 2 is the left
-                    // slot with x.
-                    firstNumber.Value = characterList[0].characterObj;
-                    secondNumber.Value = characterList[1].characterObj;
-                    thirdNumber.Value = characterList[2].characterObj;
-                    // Characters are looked up by the shadow clone's name, so the shadow name must
-                    // keep its prefab name.
-                    CreateCharacter(firstNumber.Value.name, charactersParent.Value.transform, characterList[0].localPosition);
-                    CreateCharacter(secondNumber.Value.name, charactersParent.Value.transform, characterList[1].localPosition);
-                    CreateCharacter(thirdNumber.Value.name, charactersParent.Value.transform, characterList[2].localPosition);
-                    Finish();
-                }
-            }
+            var tempVector = charactersParent.Value.transform.localPosition;
+            tempVector.y = yPos;
+            charactersParent.Value.transform.localPosition = tempVector;
+            var shadowVector = shadowParent.Value.transform.localPosition;
+            shadowVector.y = yPos;
+            shadowParent.Value.transform.localPosition = shadowVector;
+            GenerateListCharacters();
+            // List index 0 is the right slot with the pattern's z; index 2 is the left
+            // slot with x.
+            firstNumber.Value = characterList[0].characterObj;
+            secondNumber.Value = characterList[1].characterObj;
+            thirdNumber.Value = characterList[2].characterObj;
+            // Characters are looked up by the shadow clone's name, so the shadow name must
+            // keep its prefab name.
+            CreateCharacter(firstNumber.Value.name, charactersParent.Value.transform, characterList[0].localPosition);
+            CreateCharacter(secondNumber.Value.name, charactersParent.Value.transform, characterList[1].localPosition);
+            CreateCharacter(thirdNumber.Value.name, charactersParent.Value.transform, characterList[2].localPosition);
+            Finish();
         }
 
 
@@ -62,15 +58,15 @@ namespace MiniGames.HideAndSeek
             characterList = new List<CharacterModel>();
             float cameraVert = Camera.main.orthographicSize;
             cameraVert -= 150f;
-            float cameraGoriz = Camera.main.orthographicSize*Camera.main.aspect;
+            float cameraHoriz = Camera.main.orthographicSize*Camera.main.aspect;
             var neededPattern = GetNeededPattern(neededNumber.Value);
 
             SaveCharacterParams(GetNeededShadowPredefine(neededPattern.z), 
-                new Vector3(cameraGoriz / 1.6f, -cameraVert / 1.6f, 4000f));
+                new Vector3(cameraHoriz / 1.6f, -cameraVert / 1.6f, 4000f));
             SaveCharacterParams(GetNeededShadowPredefine(neededPattern.y),
                 new Vector3(0, -cameraVert / 1.6f, 2000f));
             SaveCharacterParams(GetNeededShadowPredefine(neededPattern.x),
-                new Vector3(-cameraGoriz / 1.6f, -cameraVert / 1.6f, 0f));
+                new Vector3(-cameraHoriz / 1.6f, -cameraVert / 1.6f, 0f));
         }
 
         /// <summary>
@@ -96,11 +92,10 @@ namespace MiniGames.HideAndSeek
         /// <summary>
         /// Each case lists triples of values for x, y and z.
         /// </summary>
-        private Vector3 GetNeededPattern(int initialiNumber)
+        private Vector3 GetNeededPattern(int initialNumber)
         {
-            Vector3 neededPattern = Vector3.one;
             List<Vector3> vectors = new List<Vector3>();
-            switch (initialiNumber)
+            switch (initialNumber)
             {
                 case 1:
                     vectors.Add(new Vector3(1f, 1f, 1f));
@@ -151,8 +146,7 @@ namespace MiniGames.HideAndSeek
             }
             // Any triple of the case may be chosen. A number outside 1 to 10 leaves the list empty,
             // and indexing it throws.
-            neededPattern = vectors[UnityEngine.Random.Range(0, vectors.Count)];
-            return neededPattern;
+            return vectors[UnityEngine.Random.Range(0, vectors.Count)];
         }
 
         /// <summary>

@@ -38,8 +38,8 @@ namespace SuperNumbers.MiniGames.ConveyerGame
         private Vector3 GetFinishPos()
         {
             float cameraVert = Camera.main.orthographicSize;
-            float cameraGoriz = Camera.main.aspect * cameraVert;
-            offset = cameraGoriz/7;
+            float cameraHoriz = Camera.main.aspect * cameraVert;
+            offset = cameraHoriz/7;
             Vector3 endPoint = Vector3.zero;
             endPoint.x = offset;
             endPoint.y = -200;
