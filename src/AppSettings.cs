@@ -419,9 +419,7 @@ public class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSeri
         }
 
         public string GetFullVersionUri() {
-            var appId = string.Empty;
-            appId = GetBundleIdentifier(MageAppType.paid);
-            return MgCommonUtils.GetAppStoreUriWithoutRef(appId);
+            return MgCommonUtils.GetAppStoreUriWithoutRef(GetBundleIdentifier(MageAppType.paid));
         }
 
         [NonSerialized]
@@ -515,9 +513,7 @@ public class AppSettings : BaseScriptableObject<FullInspector.FullSerializerSeri
                     _splitBinary = new Dictionary<MageAppType, bool>().DefValueForEnumKey(false);
 				}
 
-                var sb = _splitBinary.SafeGet(_activeAppType, false);
-
-				return sb;
+                return _splitBinary.SafeGet(_activeAppType, false);
 			}
 			private set {
 				if (_splitBinary == null) { // Set default false for all

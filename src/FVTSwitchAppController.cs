@@ -36,15 +36,12 @@ public class FVTSwitchAppController : GlobalSingletonBehaviour<FVTSwitchAppContr
 	/// Stays true until a restart, so the prompt check in DoAwake runs only on the first launch.
 	/// DoDestroy sets it back to true.
 	/// </summary>
-	static bool __firstParce = true;
+	static bool __firstLaunch = true;
 
 	//перезапуск приложения
 	void RestartLevel()
 	{
-		if (__firstParce)
-		{
-			__firstParce = false;
-		}
+		__firstLaunch = false;
 
 		// Broadcast only when someone listens, since the messenger call is guarded by a key check
 		// before use.
@@ -197,7 +194,7 @@ public class FVTSwitchAppController : GlobalSingletonBehaviour<FVTSwitchAppContr
         var uiViewName = "UI/SwitchAppUIView";
 
         // Portrait screens load the "_P" variant of the prompt prefab.
-        if (UnityEngine.Screen.width < UnityEngine.Screen.height)
+        if (Screen.width < Screen.height)
             uiViewName += "_P";
 
         var uiViewObj = Resources.Load(uiViewName);
@@ -276,7 +273,7 @@ public class FVTSwitchAppController : GlobalSingletonBehaviour<FVTSwitchAppContr
         _afvUrl = AppSettings.instance.appInfo.GetFullVersionAppUrl();
 
         //открытие происходит один раз при запуске приложения, перевод на другую сцену при этом то же сохраняет DontDestroyOnLoad
-        if (__firstParce)
+        if (__firstLaunch)
         {
             //если проект установлен
             if (SysUtilsProxy.AppIsInstalled(_afvUrl))
@@ -293,7 +290,7 @@ public class FVTSwitchAppController : GlobalSingletonBehaviour<FVTSwitchAppContr
         if (Messenger.eventTable.ContainsKey("mg_pnsNotification"))
             Messenger.RemoveListener<string, Dictionary<string, object>>("mg_pnsNotification", OnPushOpened);
 
-        __firstParce = true;
+        __firstLaunch = true;
 
 		base.DoDestroy();
 	}

@@ -1,21 +1,18 @@
-#region
-
+using HutongGames.PlayMaker;
 using UnityEngine;
-
-#endregion
 
 namespace Assets.Scripts.Lornetra
 {
-    [HutongGames.PlayMaker.ActionCategory("Lornetra_Firstlevel")]
-    public class SetDrawableCharacterParams : HutongGames.PlayMaker.FsmStateAction
+    [ActionCategory("Lornetra_Firstlevel")]
+    public class SetDrawableCharacterParams : FsmStateAction
     {
-        public HutongGames.PlayMaker.FsmFloat neededAspect;
-        public HutongGames.PlayMaker.FsmVector3 storeScale;
-        public HutongGames.PlayMaker.FsmVector3 storePosition;
-        public HutongGames.PlayMaker.FsmVector3 toScale;
-        public HutongGames.PlayMaker.FsmVector3 toMove;
-        public HutongGames.PlayMaker.FsmFloat headOffset;
-        public HutongGames.PlayMaker.FsmFloat resetHeadOffset;
+        public FsmFloat neededAspect;
+        public FsmVector3 storeScale;
+        public FsmVector3 storePosition;
+        public FsmVector3 toScale;
+        public FsmVector3 toMove;
+        public FsmFloat headOffset;
+        public FsmFloat resetHeadOffset;
 
         private const int zPos = 5000;
 

@@ -63,13 +63,9 @@ namespace SuperNumbers.Common.Server {
                 Debug.Log(downloadingProgress.responseCode);
                 return;
             }
-            var assetBundle = downloadingProgress.result;
-            if (assetBundle == null) {
-                return;
-            }
             // Completion order decides list order, so code reading this list cannot rely on a
             // fixed index per bundle.
-            assetBundles.Add(assetBundle);
+            assetBundles.Add(downloadingProgress.result);
         }
 
         private void TestMethod() {
